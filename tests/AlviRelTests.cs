@@ -1,5 +1,7 @@
 using System.Configuration;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -51,6 +53,7 @@ namespace GalvoRix.Tests
             _Page.Controls.Add(_Local);
             _Page.Controls.Add(_Part);
 
+            // FindControl makes the part's child controls, as the page does before rendering.
             _Part.FindControl("none");
 
             Assert.Contains("Your trial license has expired.", Render(_Part));
@@ -145,10 +148,19 @@ namespace GalvoRix.Tests
         [Fact]
         public void ValidateKeyRefusesMissingMalformedAndForgedKeys()
         {
-            Assert.Null(ConfigurationManager.AppSettings["ActiveBreadcrumbWebPart"]);
+            // Under Mono, appSettings take values set here once ASP.NET's configuration is in use, as
+            // it is when the part is hosted.
+            new HttpRequest("default.aspx", "http://localhost/default.aspx", "");
             Assert.False(LicenseManager.Instance.ValidateKey("ActiveBreadcrumbWebPart"));
+
+            ConfigurationManager.AppSettings["Malformed"] = "2099-12-31:not a signature";
             Assert.False(LicenseManager.Instance.ValidateKey("Malformed"));
-            Assert.NotNull(ConfigurationManager.AppSettings["Forged"]);
+
+            using (RSA _Forger = RSA.Create())
+            {
+                byte[] _Signature = _Forger.SignData(Encoding.UTF8.GetBytes("Forged:2099-12-31"), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                ConfigurationManager.AppSettings["Forged"] = "2099-12-31:" + System.Convert.ToBase64String(_Signature);
+            }
             Assert.False(LicenseManager.Instance.ValidateKey("Forged"));
         }
     }
