@@ -73,31 +73,31 @@ namespace GalvoRix
 
                 if (AdjustLocalBreadcrumb)
                 {
-                    Control _LocalBreadcrumbLiteralControl = GetLocalBreadcrumb();
+                    Control _LocalBreadcrumbControl = GetLocalBreadcrumb();
 
                     // A missing placeholder only adds a notice inside this part; the global
                     // breadcrumb is still processed.
-                    if (_LocalBreadcrumbLiteralControl == null)
+                    if (_LocalBreadcrumbControl == null)
                         Controls.Add(new LiteralControl("<strong>Attention: </strong> Cannot find local breadcrumb (" + LOCAL_BREADCRUMB_ID + ")<br />"));
                     else
                     {
                         // The placeholder's existing children are cleared first, so only the
                         // configured content renders in its place.
-                        _LocalBreadcrumbLiteralControl.Controls.Clear();
-                        _LocalBreadcrumbLiteralControl.Controls.Add(new LiteralControl(ArkContext.Instance.GetTransformedRoot(NewLocalBreadcrumb)));
+                        _LocalBreadcrumbControl.Controls.Clear();
+                        _LocalBreadcrumbControl.Controls.Add(new LiteralControl(ArkContext.Instance.GetTransformedRoot(NewLocalBreadcrumb)));
                     }
                 }
 
                 if (AdjustGlobalBreadcrumb)
                 {
-                    Control _GlobalBreadcrumbLiteralControl = GetGlobalBreadcrumb();
+                    Control _GlobalBreadcrumbControl = GetGlobalBreadcrumb();
 
-                    if (_GlobalBreadcrumbLiteralControl == null)
+                    if (_GlobalBreadcrumbControl == null)
                         Controls.Add(new LiteralControl("<strong>Attention: </strong> Cannot find global breadcrumb (" + GLOBAL_BREADCRUMB_ID + ")<br />"));
                     else
                     {
-                        _GlobalBreadcrumbLiteralControl.Controls.Clear();
-                        _GlobalBreadcrumbLiteralControl.Controls.Add(new LiteralControl(ArkContext.Instance.GetTransformedRoot(NewGlobalBreadcrumb)));
+                        _GlobalBreadcrumbControl.Controls.Clear();
+                        _GlobalBreadcrumbControl.Controls.Add(new LiteralControl(ArkContext.Instance.GetTransformedRoot(NewGlobalBreadcrumb)));
                     }
                 }
             }
