@@ -146,9 +146,7 @@ namespace GalvoRix
         public override ToolPart[] GetToolParts()
         {
             ToolPart[] toolparts = new ToolPart[2];
-            WebPartToolPart standardToolPart = new WebPartToolPart();
-            CustomPropertyToolPart customToolPart = new CustomPropertyToolPart();
-            toolparts[0] = standardToolPart;
+            toolparts[0] = new WebPartToolPart();
             // Our tool part follows the standard one, so the standard settings are listed above
             // the breadcrumb settings.
             toolparts[1] = new GalvoRixActiveBreadcrumbToolPart();

@@ -79,14 +79,6 @@ namespace Microsoft.SharePoint.WebPartPages
 
 
     /// <summary>
-    /// The tool part of a web part's own browsable properties.
-    /// </summary>
-    public class CustomPropertyToolPart : ToolPart
-    {
-    }
-
-
-    /// <summary>
     /// Where a property's value is kept: Shared means one value for every user of the page.
     /// </summary>
     public enum Storage
